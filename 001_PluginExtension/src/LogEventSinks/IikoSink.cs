@@ -1,0 +1,46 @@
+using System;
+
+using Serilog.Core;
+using Serilog.Events;
+
+using Resto.Front.Api;
+
+namespace Plugin.Extension.LogEventSinks
+{
+	using ILogEventSink = Serilog.Core.ILogEventSink;
+
+	public class IikoSink : ILogEventSink 
+	{
+		private readonly IFormatProvider _formatProvider;
+		
+		public IikoSink(IFormatProvider formatProvider)
+		{
+			_formatProvider = formatProvider;
+		}
+		
+		public void Emit(LogEvent logEvent)
+		{
+			var message = logEvent.RenderMessage(_formatProvider);
+			// Error events keep their exception in the register log; without one only the message
+			// goes.
+			if(logEvent.Level == LogEventLevel.Error && logEvent.Exception != null)
+			{
+				PluginContext.Log.Error(message, logEvent.Exception);
+				return;
+			}
+			if(logEvent.Level == LogEventLevel.Error)
+			{
+				PluginContext.Log.Error(message);
+				return;
+			}
+			if(logEvent.Level == LogEventLevel.Information)
+			{
+				PluginContext.Log.Info(message);
+				return;
+			}
+			// Every level besides Error and Information, including Debug, Verbose and Fatal, is
+			// logged as a warning.
+			PluginContext.Log.Warn(message);
+		}
+	}
+}
