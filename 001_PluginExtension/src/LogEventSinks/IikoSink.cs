@@ -21,14 +21,14 @@ namespace Plugin.Extension.LogEventSinks
 		public void Emit(LogEvent logEvent)
 		{
 			var message = logEvent.RenderMessage(_formatProvider);
-			// Error events keep their exception in the register log; without one only the message
-			// goes.
-			if(logEvent.Level == LogEventLevel.Error && logEvent.Exception != null)
+			// Error and Fatal events keep their exception in the register log; without one only the
+			// message goes.
+			if(logEvent.Level >= LogEventLevel.Error && logEvent.Exception != null)
 			{
 				PluginContext.Log.Error(message, logEvent.Exception);
 				return;
 			}
-			if(logEvent.Level == LogEventLevel.Error)
+			if(logEvent.Level >= LogEventLevel.Error)
 			{
 				PluginContext.Log.Error(message);
 				return;
@@ -38,8 +38,7 @@ namespace Plugin.Extension.LogEventSinks
 				PluginContext.Log.Info(message);
 				return;
 			}
-			// Every level besides Error and Information, including Debug, Verbose and Fatal, is
-			// logged as a warning.
+			// Every other level, including Debug and Verbose, is logged as a warning.
 			PluginContext.Log.Warn(message);
 		}
 	}
