@@ -1,8 +1,6 @@
 using System;
 
-using Resto.Front.Api;
 using Serilog;
-using Serilog.Events;
 
 using Plugin.Extension.LogEventSinks;
 

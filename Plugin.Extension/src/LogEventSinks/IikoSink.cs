@@ -7,8 +7,6 @@ using Resto.Front.Api;
 
 namespace Plugin.Extension.LogEventSinks
 {
-	using ILogEventSink = Serilog.Core.ILogEventSink;
-
 	public class IikoSink : ILogEventSink 
 	{
 		private readonly IFormatProvider _formatProvider;
